@@ -1,0 +1,7 @@
+namespace IXVEVO.UpdateClient.Controllers
+{
+    public interface IController
+    {
+        int Excute();
+    }
+}
