@@ -43,15 +43,12 @@ namespace HPUpdateConsole
                     if (LogUtil.IsDebug)
                     {
                         LogUtil.LogDebugMessage(ex.Message, LogUtil.IndentType.None);
-                    }
-                    if (LogUtil.IsDebug)
-                    {
                         LogUtil.LogDebugMessage(ex.StackTrace, LogUtil.IndentType.None);
                     }
                 }
                 if (LogUtil.IsDebug)
                 {
-                    LogUtil.LogDebugMessage($"Exit code: {-1}", LogUtil.IndentType.None);
+                    LogUtil.LogDebugMessage("Exit code: -1", LogUtil.IndentType.None);
                 }
                 ControllerFactory.SetArgsKey(_args, "-1");
                 Environment.Exit(-1);
